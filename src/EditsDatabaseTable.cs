@@ -56,7 +56,7 @@ namespace RUNEDITS_NET
             this.maxSelectCount = 100;
         }
 
-        public void Init(SQLiteConnection initConnection, string filename, string name, List<EditsDatabaseColumn> colData, string idxname, string idxcolumn)
+        public void Init(SQLiteConnection initConnection, string filename, string name, List<EditsDatabaseColumn> colData, string IndexName, string IndexCol)
         {
             // The connection is shared, not owned. Close disposes only the reader and command,
             // never conn.
@@ -66,14 +66,14 @@ namespace RUNEDITS_NET
 
             // A null index name or column keeps the previous value, and CreateTable then adds an
             // index only if indexName is non-empty.
-            if (idxname != null)
+            if (IndexName != null)
             {
-                indexName = idxname;
+                indexName = IndexName;
             }
 
-            if (idxcolumn != null)
+            if (IndexCol != null)
             {
-                indexColumn = idxcolumn;
+                indexColumn = IndexCol;
             }
 
             dbFileName = filename;
