@@ -939,6 +939,109 @@ namespace RUNEDITS_NET
         }
 
         /// <summary>
+        /// Fills metafile with the record layouts and edit sets that the engine reads from path.
+        /// Problems are added to errorList; the result is false when the engine failed.
+        /// </summary>
+        public bool ReadMetafile(string path, Metafile metafile, ref List<ErrorObject> errorList)
+        {
+            string className = this.GetType().Name;
+            string functionName = MethodBase.GetCurrentMethod().Name;
+            IntPtr pName = Marshal.StringToHGlobalAnsi(new string(' ', 100));
+            IntPtr pLocalName = Marshal.StringToHGlobalAnsi(new string(' ', 100));
+            IntPtr pType = Marshal.StringToHGlobalAnsi(new string(' ', 100));
+            IntPtr pTitle = Marshal.StringToHGlobalAnsi(new string(' ', 100));
+            IntPtr pPath = Marshal.StringToHGlobalAnsi(path);
+            int metafileId = -1;
+            int status = EDITSInterop.EEx_InitPtr(ref metafileId, pPath, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero);
+            Marshal.FreeHGlobal(pPath);
+            try
+            {
+                if (status != 0)
+                {
+                    errorList.Add(GetEditEngineError(status, className, functionName));
+                    return false;
+                }
+                metafile.filePath = path;
+                metafile.recordLayouts.Clear();
+                metafile.editSets.Clear();
+
+                int layoutCount = 0;
+                status = EDITSInterop.EEx_GetRecordLayoutCount(metafileId, ref layoutCount);
+                for (int i = 0; status == 0 && i < layoutCount; i++)
+                {
+                    RecordLayout layout = new RecordLayout();
+                    status = EDITSInterop.EEx_GetRecordLayoutName(metafileId, i, pName, ref layout.length);
+                    if (status != 0)
+                        break;
+                    layout.name = Marshal.PtrToStringAnsi(pName);
+                    IntPtr pLayoutName = Marshal.StringToHGlobalAnsi(layout.name);
+                    int fieldCount = 0;
+                    status = EDITSInterop.EEx_GetRecordLayoutInit(metafileId, pLayoutName, ref fieldCount);
+                    for (int k = 0; status == 0 && k < fieldCount; k++)
+                    {
+                        int startPosition = 0, fieldNumber = 0, width = 0, fieldHandle = 0;
+                        status = EDITSInterop.EEx_GetRecordLayoutField(metafileId, ref startPosition, ref fieldNumber, pName, pLocalName, pType, pTitle, ref width, ref fieldHandle);
+                        if (status != 0)
+                            break;
+                        RecordLayoutField field = new RecordLayoutField();
+                        field.fieldName = Marshal.PtrToStringAnsi(pName);
+                        field.columnNumber = startPosition;
+                        field.width = width;
+                        foreach (RecordLayoutField earlier in layout.fields.Values)
+                        {
+                            if (earlier.fieldName == field.fieldName)
+                                field.itemNumber++;
+                        }
+                        layout.fields.Add(field.itemNumber == 0 ? field.fieldName : string.Format("{0} [{1}]", field.fieldName, field.itemNumber), field);
+                    }
+                    if (status == 0)
+                        status = EDITSInterop.EEx_FreeRecordLayout(metafileId, pLayoutName);
+                    Marshal.FreeHGlobal(pLayoutName);
+                    metafile.recordLayouts.Add(layout);
+                }
+
+                int setCount = 0;
+                if (status == 0)
+                    status = EDITSInterop.EEx_GetEditSetCount(metafileId, ref setCount);
+                for (int i = 0; status == 0 && i < setCount; i++)
+                {
+                    EditSet editSet = new EditSet();
+                    status = EDITSInterop.EEx_GetEditSetName(metafileId, i, pName);
+                    if (status != 0)
+                        break;
+                    editSet.name = Marshal.PtrToStringAnsi(pName);
+                    uint setHandle = 0;
+                    int loadStatus = 0;
+                    int editCount = 0;
+                    IntPtr pSetName = Marshal.StringToHGlobalAnsi(editSet.name);
+                    status = EDITSInterop.EEx_LoadEditSetPtr(metafileId, ref setHandle, pSetName, ref loadStatus, 1);
+                    Marshal.FreeHGlobal(pSetName);
+                    if (status == 0)
+                        status = EDITSInterop.EEx_GetEditSetSize(metafileId, (int)setHandle, ref editCount);
+                    for (int k = 0; status == 0 && k < editCount; k++)
+                    {
+                        status = EDITSInterop.EEx_GetEditName(metafileId, (int)setHandle, k, pName);
+                        if (status == 0)
+                            editSet.edits.Add(new Edit { name = Marshal.PtrToStringAnsi(pName) });
+                    }
+                    metafile.editSets[editSet.name] = editSet;
+                }
+
+                if (status != 0)
+                    errorList.Add(GetEditEngineError(status, className, functionName));
+                EDITSInterop.EEx_Exit(metafileId);
+                return status == 0;
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(pName);
+                Marshal.FreeHGlobal(pLocalName);
+                Marshal.FreeHGlobal(pType);
+                Marshal.FreeHGlobal(pTitle);
+            }
+        }
+
+        /// <summary>
         /// Returns an ErrorObject that describes the logical reason
         /// </summary>
         public ErrorObject GetEditEngineError(int error_code, string className, string functionName)

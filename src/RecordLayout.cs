@@ -27,9 +27,9 @@ namespace RUNEDITS_NET
     {
         public string fieldName;
         /// <summary>
-        /// Example: three fields give column numbers 0, 1 and 2.
+        /// Example: a field that starts at the record's first character has column number 1.
         /// </summary>
-        public int columnNumber;                                                                                    //where in the order the field occurs, zero-based
+        public int columnNumber;                                                                                    //the field's start column in the record, counted from 1
         /// <summary>
         /// Example: the third field named the same way has item number 2.
         /// </summary>
