@@ -143,8 +143,8 @@ public class EngineTests
         OutputRunEDITSData skipEmpty = Run(metafile, SampleData, TempDb(), "Patient Record", 1, new Dictionary<string, int>());
         // Record 4's blank Patient ID and Site Code are skipped, in both sets.
         Assert.Equal(2, skipEmpty.recordsWithErrors);
-        Assert.Equal(new[] { 1, 1, 0 }, skipEmpty.editSummaries.Where(s => s.name == "Site Code" || s.name == "Patient ID Required")
-            .Select(s => s.skips).Concat(new[] { skipEmpty.editSummaries.Single(s => s.name == "Sex Code").skips }));
+        Assert.Equal(new[] { "Patient ID Required 1", "Sex Code 0", "Site Code 1" },
+            skipEmpty.editSummaries.Where(s => s.name.StartsWith("S") || s.name.StartsWith("P")).Select(s => s.name + " " + s.skips));
 
         OutputRunEDITSData dontRun = Run(metafile, SampleData, TempDb(), "Patient Record", 0, new Dictionary<string, int> { { "Birth Year Numeric", 1 } });
         Assert.Equal(5, dontRun.totalMessages);
