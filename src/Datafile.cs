@@ -51,15 +51,16 @@ namespace RUNEDITS_NET
             size = fs.Length;
             bool foundReturn = false;
             char b;
-            // This counts bytes up to and including the end of the first line. Two consecutive CR
-            // or LF bytes end the scan, so for CRLF lines of 80 characters, recordLength is 82.
+            // This counts bytes up to and including the end of the first line. An LF byte, or two
+            // consecutive CR bytes, ends the scan, so for CRLF lines of 80 characters recordLength
+            // is 82, and for LF lines it is 81.
             while (recordLength < size)
             {
                 b = (char) fs.ReadByte();
                 recordLength++;
                 if (b == '\r' || b == '\n')
                 {
-                    if (foundReturn)
+                    if (foundReturn || b == '\n')
                     {
                         break;
                     }

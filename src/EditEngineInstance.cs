@@ -259,8 +259,11 @@ namespace RUNEDITS_NET
                         }
 
                         // get record
+                        // The engine copies the record into its own buffer, so the native copy is
+                        // freed straight after the call.
                         IntPtr pRecord = Marshal.StringToHGlobalAnsi(datafile.recordBuffer);
                         editEngineStatus = EDITSInterop.EEx_UpdateRecordPtr(metafile.id, recordMainHandle, pRecord);
+                        Marshal.FreeHGlobal(pRecord);
                         if (editEngineStatus != 0)
                         {
                             ErrorObject errorObject = GetEditEngineError(editEngineStatus, classNameRunEDITS, functionNameRunEDITS);
@@ -513,6 +516,7 @@ namespace RUNEDITS_NET
                                                     IntPtr pFieldQuery = Marshal.StringToHGlobalAnsi(tempFieldQuery);
                                                     tempTime = DateTime.Now;
                                                     editEngineStatus = EDITSInterop.EEx_GetEditInfo(metafile.id, edithandle, r, pFieldQuery, pEditInfoString, 255);
+                                                    Marshal.FreeHGlobal(pFieldQuery);
                                                     if (editEngineStatus != 0)
                                                     {
                                                         ErrorObject errorObject = GetEditEngineError(editEngineStatus, classNameRunEDITS, functionNameRunEDITS);
@@ -530,13 +534,13 @@ namespace RUNEDITS_NET
                                                     otherDBTimesFields3 += elapsedTime;
                                                     otherDBTimes += elapsedTime;
                                                     string tempField = Marshal.PtrToStringAnsi(pEditInfoString);
-                                                    Marshal.FreeHGlobal(pFieldQuery);
 
                                                     tempFieldQuery = string.Format("%V{0}", failingFieldIndex);
                                                     pFieldQuery = Marshal.StringToHGlobalAnsi(tempFieldQuery);
 
                                                     tempTime = DateTime.Now;
                                                     editEngineStatus = EDITSInterop.EEx_GetEditInfo(metafile.id, edithandle, r, pFieldQuery, pEditInfoString, 255);
+                                                    Marshal.FreeHGlobal(pFieldQuery);
                                                     if (editEngineStatus != 0)
                                                     {
                                                         ErrorObject errorObject = GetEditEngineError(editEngineStatus, classNameRunEDITS, functionNameRunEDITS);
@@ -555,9 +559,6 @@ namespace RUNEDITS_NET
                                                     otherDBTimes += elapsedTime;
 
                                                     string tempValue = Marshal.PtrToStringAnsi(pEditInfoString);
-
-                                                    // free memory
-                                                    Marshal.FreeHGlobal(pFieldQuery);
 
                                                     tempListFields.Clear();
                                                     tempListFields.Add(failCntDBLogFailures.ToString());
@@ -625,9 +626,6 @@ namespace RUNEDITS_NET
                         {
                             recordsWithErrors++;
                         }
-
-                        // free memory
-                        Marshal.FreeHGlobal(pRecord);
 
                         // report progress
                         if (tempInt1 > 0)
@@ -883,6 +881,7 @@ namespace RUNEDITS_NET
                 // Starts a pass over the layout's fields. Each following EEx_GetRecordLayoutField
                 // call returns the next field.
                 editEngineStatus = EDITSInterop.EEx_GetRecordLayoutInit(metafile.id, pRecordLayoutName, ref nRecordLayoutFields);
+                Marshal.FreeHGlobal(pRecordLayoutName);
                 if (editEngineStatus != 0)
                 {
                     errorList.Add(GetEditEngineError(editEngineStatus, "RunEDITS", "SetOverrideFieldsToNoSkip"));
@@ -1055,12 +1054,14 @@ namespace RUNEDITS_NET
                 IntPtr pFunction = Marshal.StringToHGlobalAnsi(new string(' ', 50));
 
                 int rval = EDITSInterop.EEerr_GetEngineErrorMessage(error_code, pReason, 100, pFunction, 50);
+                string reason = Marshal.PtrToStringAnsi(pReason);
+                string function = Marshal.PtrToStringAnsi(pFunction);
+                Marshal.FreeHGlobal(pReason);
+                Marshal.FreeHGlobal(pFunction);
 
                 // Zero means the engine found a reason and function name for the code.
                 if (rval == 0)
                 {
-                    string reason = Marshal.PtrToStringAnsi(pReason);
-                    string function = Marshal.PtrToStringAnsi(pFunction);
                     string errorMessage = "An error occurred in the Edit Engine.  Edits functionality may be affected." + Environment.NewLine +
                                           "EditEngine Code: " + error_code + Environment.NewLine +
                                           "Function: " + function + Environment.NewLine +

@@ -192,13 +192,13 @@ namespace RUNEDITS_NET
                 catch (Exception)
                 {
                     // A failed statement is written to badsql.log in the working directory,
-                    // overwriting any earlier entry, and is not rethrown, so callers see no error.
+                    // overwriting any earlier entry, and is rethrown so that callers see the error.
                     using (var outfile = new StreamWriter("badsql.log"))
                     {
                         outfile.WriteLine(sqlStatement);
                         outfile.Close();
                     }
-                    
+                    throw;
                 }
             }
         }
@@ -292,11 +292,14 @@ namespace RUNEDITS_NET
                 this.conn.Open();
             }
             
-            // A flush call ignores values and sends whatever has been accumulated. It must be
-            // called once after the last record, or up to 499 pending rows are lost.
+            // A flush call ignores values and sends whatever has been accumulated, if anything. It
+            // must be called once after the last record, or up to 499 pending rows are lost.
             if (flushStatement)
             {
-                this.ExecuteSQLStatement(this.insertStatement);
+                if (this.insertCount > 0)
+                {
+                    this.ExecuteSQLStatement(this.insertStatement);
+                }
                 this.insertCount = 0;
                 this.insertStatement = "";
                 return;
@@ -341,9 +344,9 @@ namespace RUNEDITS_NET
             else
             {
 
-                // UNION, unlike UNION ALL, drops duplicate rows within one batch, so identical
-                // records in the same 500 are stored once.
-                string union = " UNION SELECT ";
+                // UNION ALL, unlike UNION, keeps duplicate rows within one batch, so identical
+                // records in the same 500 are each stored.
+                string union = " UNION ALL SELECT ";
                 for (int i = 0; i < columns.Count; i++)
                 {
                     EditsDatabaseColumn c = columns[i];
@@ -400,7 +403,12 @@ namespace RUNEDITS_NET
             using (SQLiteCommand cmd = new SQLiteCommand(sql, this.conn))
             {
                 // The reader stays open after the command is disposed and is consumed by
-                // IterateSelect or BatchIterateSelect.
+                // IterateSelect or BatchIterateSelect. A reader left by an earlier select is
+                // disposed first.
+                if (this.reader != null)
+                {
+                    this.reader.Dispose();
+                }
                 this.reader = cmd.ExecuteReader();
             } 
         }
@@ -495,6 +503,7 @@ namespace RUNEDITS_NET
                 // The reader is closed when its rows run out, and later calls keep returning
                 // false.
                 this.reader.Close();
+                this.reader = null;
                 return false;
             }
 

@@ -264,6 +264,8 @@ namespace RUNEDITS_NET
             buttonCancel.Enabled = false;
             labelProgress.Text = string.Format("{0} records processed, {1} with errors, {2} messages",
                 outputData.recordsProcessed, outputData.recordsWithErrors, outputData.totalMessages);
+            if (outputData.errorList.Count > 0)
+                new ErrorDlg(outputData.errorList).ShowDialog(this);
             if (!File.Exists(DatabasePath))
                 return;
             foreach (List<string> row in RunEdits.GetEditRunSummary(DatabasePath))

@@ -209,14 +209,9 @@ namespace RUNEDITS_NET
                     reportInfo.omitZeroCounts, reportInfo.backgroundWorker, ref errors);
             }
 
-            // RunWorkerCompleted opens the report only when this list is empty.
+            // RunWorkerCompleted opens the report only when this list is empty, and otherwise
+            // shows the errors on the UI thread.
             e.Result = errors;
-
-            if (errors.Count > 0)
-            {
-                ErrorDlg ed = new ErrorDlg(errors);
-                ed.ShowDialog();
-            }
         }
 
         private void backgroundWorker_ProgressChanged(object sender, ProgressChangedEventArgs e)
@@ -242,6 +237,11 @@ namespace RUNEDITS_NET
                     MessageBox.Show(eex.Message);
                 }
 
+            }
+            else
+            {
+                ErrorDlg ed = new ErrorDlg(errros);
+                ed.ShowDialog(this);
             }
         }
 

@@ -81,13 +81,8 @@ namespace RUNEDITS_NET
                     formData.backgroundWorker,
                     e);
 
-                // Problems the engine collected are shown together in a modal dialog after the
-                // run. The dialog blocks until it is closed.
-                if (outputData.errorList.Count > 0)
-                {
-                    ErrorDlg errlog = new ErrorDlg(outputData.errorList);
-                    errlog.ShowDialog();
-                }           
+                // Problems the engine collected stay in outputData.errorList. The main window
+                // shows them in a modal dialog on the UI thread once the run has completed.
             }
             catch (Exception ex)
             {
@@ -224,12 +219,11 @@ namespace RUNEDITS_NET
 			// make sure output directory exists
             try // catch permissions errors or whatnot
             {
-                // A bare file name gives an empty directory name, and CreateDirectory rejects that
-                // with an exception. Any failure here is only recorded, and the method goes on to
-                // try opening the report file.
-                if (!Directory.Exists(Path.GetDirectoryName(reportFileName)))
+                // A bare file name resolves to the working directory. Any failure here is only
+                // recorded, and the method goes on to try opening the report file.
+                if (!Directory.Exists(Path.GetDirectoryName(Path.GetFullPath(reportFileName))))
                 {
-                    Directory.CreateDirectory(Path.GetDirectoryName(reportFileName));
+                    Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(reportFileName)));
                 }
             }
             catch (Exception directoryEx)
@@ -569,6 +563,7 @@ namespace RUNEDITS_NET
             }
             finally
             {
+                editRunTable.Close();
                 errorRecsTable.Close();
                 editErrorsTable.Close();
                 editFailuresTable.Close();
@@ -660,10 +655,10 @@ namespace RUNEDITS_NET
             string methodContext = "RunEDITS";
             string methodName = MethodBase.GetCurrentMethod().Name;
 
-            // make sure output directory exists
-            if (!Directory.Exists(Path.GetDirectoryName(reportFileName)))
+            // make sure output directory exists; a bare file name resolves to the working directory
+            if (!Directory.Exists(Path.GetDirectoryName(Path.GetFullPath(reportFileName))))
             {
-                Directory.CreateDirectory(Path.GetDirectoryName(reportFileName));
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(reportFileName)));
             }
 
             DateTime start = DateTime.Now;
@@ -747,7 +742,7 @@ namespace RUNEDITS_NET
                                         // collect the non-empty identifier names
                                         if (!string.IsNullOrEmpty(currentRecord[i]))
                                         {
-											headers = headers + currentRecord[i] + ",";
+											headers = headers + CsvValue(currentRecord[i]) + ",";
 											columnCount += 1;
                                         }
                                     }
@@ -756,11 +751,11 @@ namespace RUNEDITS_NET
 									sw.WriteLine(headers);
                                 }
 								// Values sit at 2i+2, after each name. Surrounding quotes are
-								// stripped, and the values are joined with commas with no trailing
-								// one.
+								// stripped, and the values are quoted where CSV needs it and
+								// joined with commas with no trailing one.
 								for (i = 0; i < columnCount; ++i)
 								{
-									firstFields += currentRecord[2*i+2].Trim('"');
+									firstFields += CsvValue(currentRecord[2*i+2].Trim('"'));
 									if (i < columnCount-1)
 									{
 										firstFields += ",";
@@ -824,31 +819,31 @@ namespace RUNEDITS_NET
 											// block and its comma are dropped. Each line then
 											// starts with the record number followed by the edit
 											// name.
-											if (!string.IsNullOrEmpty(firstFields))
+											if (columnCount > 0)
 											{
 												// The edit name and the message text are wrapped in
-												// double quotes. The other values are written as
-												// they are.
+												// double quotes, with their own quotes doubled. The
+												// other values are quoted only where CSV needs it.
 												sw.WriteLine(string.Format(
 													"{0},{1},\"{2}\",{3},\"{4}\",{5},{6}",
 													recordNumber,
 													firstFields,
-													editName,
+													editName.Replace("\"", "\"\""),
 													failedEditIds[i],
-													failedEditMsgTypes[i],
-													failedFieldNames[k],
-													failedFieldValues[k]));
+													failedEditMsgTypes[i].Replace("\"", "\"\""),
+													CsvValue(failedFieldNames[k]),
+													CsvValue(failedFieldValues[k])));
 											}
 											else 
 											{
 												sw.WriteLine(string.Format(
 													"{0},\"{1}\",{2},\"{3}\",{4},{5}",
 													recordNumber,
-													editName,
+													editName.Replace("\"", "\"\""),
 													failedEditIds[i],
-													failedEditMsgTypes[i],
-													failedFieldNames[k],
-													failedFieldValues[k]));
+													failedEditMsgTypes[i].Replace("\"", "\"\""),
+													CsvValue(failedFieldNames[k]),
+													CsvValue(failedFieldValues[k])));
 											}
 										}
 									}
@@ -875,8 +870,27 @@ namespace RUNEDITS_NET
                 ErrorObject exceptionDescriptor = new ErrorObject(ErrorType.ExceptionError, methodContext, methodName, errText);
                 errorList.Add(exceptionDescriptor);
             }
+            finally
+            {
+                editRunTable.Close();
+                errorRecsTable.Close();
+                editErrorsTable.Close();
+                editFailuresTable.Close();
+                editFieldsTable.Close();
+            }
 
             TimeSpan diff = DateTime.Now - start;
+        }
+
+        // Quotes a CSV value that holds a comma, a double quote or a line break, doubling its
+        // quotes, and leaves any other value as it is.
+        static string CsvValue(string value)
+        {
+            if (value.IndexOfAny(new[] { ',', '"', '\r', '\n' }) < 0)
+            {
+                return value;
+            }
+            return "\"" + value.Replace("\"", "\"\"") + "\"";
         }
         #endregion CSV dump
 

@@ -172,6 +172,28 @@ public class EngineTests
         Assert.Equal(1, skipFailed.editSummaries.Single(s => s.name == "Known").skips);
     }
 
+    [Fact]
+    public void BatchInsertKeepsRepeatedRowsAndReportsAFailedBatch()
+    {
+        string db = TempDb();
+        using (SQLiteConnection conn = new SQLiteConnection("Data Source=" + db))
+        {
+            EditsDatabaseTable table = new EditsDatabaseTable();
+            table.Init(conn, db, "editfields", new List<EditsDatabaseColumn> { new EditsDatabaseColumn("failededitid", ColumnType.Int),
+                new EditsDatabaseColumn("field_title", ColumnType.String) }, null, null);
+            table.CreateTable();
+            table.BatchInsert(new List<string> { "1", "Sex 9" }, false);
+            table.BatchInsert(new List<string> { "1", "Sex 9" }, false);
+            table.BatchInsert(null, true);
+            Assert.Equal(new[] { "1|Sex 9", "1|Sex 9" }, Rows(db, "SELECT * FROM editfields"));
+
+            // An empty Int value leaves a malformed statement, and the caller is told.
+            table.BatchInsert(new List<string> { "", "Sex 9" }, false);
+            Assert.Throws<SQLiteException>(() => table.BatchInsert(null, true));
+            table.Close();
+        }
+    }
+
     [Theory]
     [InlineData("missing", 1, "the metafile can't be opened")]
     [InlineData("LAYOUT|L|30\nSIZE|L\n", 2, "the metafile has a malformed line: line 2")]

@@ -63,6 +63,12 @@ public class MainFormTests
         form.numericUpDownStartRecord.Value = 50;
         form.numericUpDownNumRecords.Value = 10;
         Assert.Equal(new[] { 5, 5 }, new[] { form.BuildFormData().startRecord, form.BuildFormData().endRecord });
+
+        // The same records with LF line ends are one byte shorter each.
+        string lf = Path.GetTempFileName();
+        File.WriteAllText(lf, File.ReadAllText(EngineTests.SampleData).Replace("\r\n", "\n"));
+        form.OpenDatafile(lf);
+        Assert.Equal(new[] { "31", "6" }, new[] { form.textBoxRecordLength.Text, form.textBoxRecordCount.Text });
     }
 
     [Fact]

@@ -143,6 +143,32 @@ public class ReportWriterTests
             "2,00000002,\"Edit A\",E,\"Edit A failed\",Sex 9,3",
             "2,00000002,\"Edit B\",W,\"Edit B failed\",Sex 9,3"
         }, File.ReadAllLines(report));
+
+        // A comma or a quote in a value is quoted, and a bare file name is written in the
+        // working folder.
+        using (SQLiteConnection conn = new SQLiteConnection("Data Source=" + dbpath))
+        {
+            conn.Open();
+            SQLiteCommand command = new SQLiteCommand("UPDATE errorrecs SET id0val = @id WHERE recnum = 7; " +
+                "UPDATE editfields SET field_value = @value WHERE failededitid = 5; UPDATE editerrors SET msg = @msg WHERE msgnum = 5", conn);
+            command.Parameters.AddWithValue("@id", "0,1");
+            command.Parameters.AddWithValue("@value", "a \"b\", c");
+            command.Parameters.AddWithValue("@msg", "Edit \"A\" failed");
+            command.ExecuteNonQuery();
+        }
+        string workingFolder = Directory.GetCurrentDirectory();
+        Directory.SetCurrentDirectory(Path.GetDirectoryName(dbpath));
+        try
+        {
+            RunEdits.WriteCSVReport(sortById, dbpath, "bare.csv", 1, 1, Worker(), ref errors);
+        }
+        finally
+        {
+            Directory.SetCurrentDirectory(workingFolder);
+        }
+        Assert.Empty(errors);
+        Assert.Equal("7,\"0,1\",\"Edit A\",E,\"Edit \"\"A\"\" failed\",Sex 9,\"a \"\"b\"\", c\"",
+            File.ReadAllLines(Path.Combine(Path.GetDirectoryName(dbpath), "bare.csv"))[1]);
     }
 
     static string WriteWord(bool main, bool summary, bool omitZero, long start, long end)
