@@ -867,9 +867,9 @@ namespace RUNEDITS_NET
         public void SetOverrideFieldsToNoSkip(Metafile metafile, RecordLayout activeRecordLayout, ref List<ErrorObject> errorList)
         {
             IntPtr pFieldName = Marshal.StringToHGlobalAnsi(new string(' ', 100));
-            IntPtr pDataName = Marshal.StringToHGlobalAnsi(new string(' ', 100));
-            IntPtr pField = Marshal.StringToHGlobalAnsi(new string(' ', 100));
-            IntPtr pData = Marshal.StringToHGlobalAnsi(new string(' ', 100));
+            IntPtr pType = Marshal.StringToHGlobalAnsi(new string(' ', 100));
+            IntPtr pLocalName = Marshal.StringToHGlobalAnsi(new string(' ', 100));
+            IntPtr pTitle = Marshal.StringToHGlobalAnsi(new string(' ', 100));
 
             try
             {
@@ -894,11 +894,11 @@ namespace RUNEDITS_NET
                 // field count for the same layout.
                 for (Int32 recordLayoutFieldIndex = 0; recordLayoutFieldIndex < activeRecordLayout.numFields(); recordLayoutFieldIndex++)
                 {
-                    Int32 fieldNumber = 0;
                     Int32 startPosition = 0;
+                    Int32 fieldNumber = 0;
                     Int32 length = 0;
-                    Int32 fieldOptions = 0;
-                    editEngineStatus = EDITSInterop.EEx_GetRecordLayoutField(metafile.id, ref fieldNumber, ref startPosition, pFieldName, pField, pDataName, pData, ref length, ref fieldOptions);
+                    Int32 fieldHandle = 0;
+                    editEngineStatus = EDITSInterop.EEx_GetRecordLayoutField(metafile.id, ref startPosition, ref fieldNumber, pFieldName, pLocalName, pType, pTitle, ref length, ref fieldHandle);
                     if (editEngineStatus != 0)
                     {
                         ErrorObject errorObject = GetEditEngineError(editEngineStatus, "RunEDITS", "SetOverrideFieldsToNoSkip");
@@ -906,15 +906,15 @@ namespace RUNEDITS_NET
                         errorList.Add(errorObject);
                     }
 
-                    string tempString = Marshal.PtrToStringAnsi(pFieldName);
-                    if (tempString.StartsWith("Over-ride"))
+                    string fieldName = Marshal.PtrToStringAnsi(pFieldName);
+                    if (fieldName.StartsWith("Over-ride"))
                     {
-                        editEngineStatus = EDITSInterop.EEx_FieldOptions(metafile.id, fieldOptions, ref NoSkip);
+                        editEngineStatus = EDITSInterop.EEx_FieldOptions(metafile.id, fieldHandle, ref NoSkip);
                         if (editEngineStatus != 0)
                         {
                             ErrorObject errorObject = GetEditEngineError(editEngineStatus, "RunEDITS", "SetOverrideFieldsToNoSkip");
                             errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Field #: {0}", recordLayoutFieldIndex);
-                            errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Field name: {0}", tempString);
+                            errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Field name: {0}", fieldName);
                             errorList.Add(errorObject);
                         }
                     }
@@ -927,9 +927,9 @@ namespace RUNEDITS_NET
             finally
             {
                 Marshal.FreeHGlobal(pFieldName);
-                Marshal.FreeHGlobal(pDataName);
-                Marshal.FreeHGlobal(pField);
-                Marshal.FreeHGlobal(pData);
+                Marshal.FreeHGlobal(pType);
+                Marshal.FreeHGlobal(pLocalName);
+                Marshal.FreeHGlobal(pTitle);
             }
         }
 
