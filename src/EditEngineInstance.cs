@@ -36,17 +36,9 @@ namespace RUNEDITS_NET
             DateTime endTime = DateTime.Now;
             TimeSpan elapsedTime = startTime - endTime;
             TimeSpan runBatchTime = new TimeSpan(0);
-            TimeSpan otherEDTimes = new TimeSpan(0);
-            TimeSpan otherDBTimes = new TimeSpan(0);
+            TimeSpan otherEngineTimes = new TimeSpan(0);
             TimeSpan otherDBTimesFailures = new TimeSpan(0);
-            TimeSpan otherDBTimesFields = new TimeSpan(0);
-            TimeSpan otherDBTimesLoop = new TimeSpan(0);
-            TimeSpan otherDBTimesMessageCounts = new TimeSpan(0);
-            TimeSpan otherDBTimesFields2 = new TimeSpan(0);
-            TimeSpan otherDBTimesFields3 = new TimeSpan(0);
-            TimeSpan otherDBTimesMessageEnum = new TimeSpan(0);
-            TimeSpan otherDBTimesEditCounts = new TimeSpan(0);
-            TimeSpan otherDBTimesMessageText = new TimeSpan(0);
+            TimeSpan otherDBTimesMessages = new TimeSpan(0);
             TimeSpan otherDBTimesFieldInserts = new TimeSpan(0);
             // Output buffers are allocated once and reused by every engine call in the run, and
             // they are freed only in the finally block. Their capacities are 100, 8, 2000 and 256
@@ -71,17 +63,17 @@ namespace RUNEDITS_NET
             int editEngineStatus;
             UInt32 editsHandle;
             Int32 recordMainHandle;
-            int r = 0;
+            int messageEditIndex = 0;
             int editSetResult;
             int messageCount = 0;
             EditSet editset = null;
-            int edithandle = 0;
-            int eventnr = 0;
-            List<string> tempListFailures = new List<string>();
-            List<string> tempListErrors = new List<string>();
-            List<string> tempListFields = new List<string>();
-            List<string> tempListMessages = new List<string>();
-            Int32 failCntDBLogFailures = 0;
+            int messageEditSetHandle = 0;
+            int messageNumber = 0;
+            List<string> failureRow = new List<string>();
+            List<string> errorRecordRow = new List<string>();
+            List<string> fieldRow = new List<string>();
+            List<string> messageRow = new List<string>();
+            Int32 failedEditId = 0;
             StreamWriter streamWriter = null;
             DateTime performanceWriteTimer = DateTime.Now;
             DateTime performanceWriteTime = DateTime.Now;
@@ -129,19 +121,19 @@ namespace RUNEDITS_NET
                     // Below 10,000 records it stays 0 and no interval lines are written. For
                     // example, a file of 250,000 records gets a line every 10,000 processed
                     // records.
-                    int tempInt1 = 0;
+                    int performanceLogInterval = 0;
                     int nRecordsPerMessage = 50;
                     if (datafile.recordCount >= 10000 && datafile.recordCount < 100000)
                     {
-                        tempInt1 = 5000;
+                        performanceLogInterval = 5000;
                     }
                     else if (datafile.recordCount >= 100000 && datafile.recordCount < 1000000)
                     {
-                        tempInt1 = 10000;
+                        performanceLogInterval = 10000;
                     }
                     else if (datafile.recordCount >= 1000000)
                     {
-                        tempInt1 = 50000;
+                        performanceLogInterval = 50000;
                     }
 
                     recordMainHandle = 0;
@@ -273,12 +265,12 @@ namespace RUNEDITS_NET
                         }
 
                         bool gotEditEngineErrors = false;
-                        List<string> failingFieldsSummary = new List<string>();
+                        List<string> reportedEditNames = new List<string>();
 
                         // loop edit sets
                         foreach (string editSetName in selectedEditSetNames)
                         {
-                            List<string> tempMessages = new List<string>();
+                            List<string> setEditNames = new List<string>();
                             messageCount = 0;
                             editset = null;
                             editsHandle = 0;
@@ -303,12 +295,11 @@ namespace RUNEDITS_NET
                             if (messageCount != 0)
                             {
                                 gotEditEngineErrors = true;
-                                startTime = DateTime.Now;
-                                Int32 EditEngineMessageCount = 0;
+                                Int32 engineMessageCount = 0;
                                 performanceWriteTime = DateTime.Now;
                                 // The loops below use the engine's own message count, not the
                                 // messageCount returned by RunBatch.
-                                editEngineStatus = EDITSInterop.EEx_GetMessageCountPtr(metafile.id, ref EditEngineMessageCount);
+                                editEngineStatus = EDITSInterop.EEx_GetMessageCountPtr(metafile.id, ref engineMessageCount);
                                 if (editEngineStatus != 0)
                                 {
                                     ErrorObject errorObject = GetEditEngineError(editEngineStatus, classNameRunEDITS, functionNameRunEDITS);
@@ -318,56 +309,52 @@ namespace RUNEDITS_NET
                                     return;
                                 }
                                 endTime = DateTime.Now;
-                                TimeSpan tempOther1T = endTime - performanceWriteTime;
-                                otherDBTimesMessageCounts += tempOther1T;
-                                otherDBTimes += tempOther1T;
+                                otherEngineTimes += endTime - performanceWriteTime;
 
                                 // In count-only mode messages are counted but nothing is written
                                 // to the detail tables. This mode is also switched on below once
                                 // errorLimit records with errors have been reached.
                                 if (reportCountsOnly)
                                 {
-                                    for (eventnr = 1; eventnr <= EditEngineMessageCount; eventnr++)
+                                    for (messageNumber = 1; messageNumber <= engineMessageCount; messageNumber++)
                                     {
-                                        edithandle = 0;
-                                        r = 0;
-                                        DateTime tempTime = DateTime.Now;
+                                        messageEditSetHandle = 0;
+                                        messageEditIndex = 0;
                                         // For each message, this gets the handle of the edit set
-                                        // and the index r of the edit that raised it. Both are
+                                        // and the index of the edit that raised it. Both are
                                         // needed to look up the edit name and details.
-                                        editEngineStatus = EDITSInterop.EEx_GetEditSetHandle(metafile.id, eventnr, ref edithandle, ref r);
+                                        editEngineStatus = EDITSInterop.EEx_GetEditSetHandle(metafile.id, messageNumber, ref messageEditSetHandle, ref messageEditIndex);
                                         if (editEngineStatus != 0)
                                         {
                                             ErrorObject errorObject = GetEditEngineError(editEngineStatus, classNameRunEDITS, functionNameRunEDITS);
                                             errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Record #: {0}", recordNumber.ToString());
                                             errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Edit Set: {0}", editSetName);
-                                            errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Message #: {0}", eventnr.ToString());
+                                            errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Message #: {0}", messageNumber.ToString());
                                             outputData.errorList.Add(errorObject);
                                             return;
                                         }
-                                        tempTime = DateTime.Now;
-                                        editEngineStatus = EDITSInterop.EEx_GetEditName(metafile.id, edithandle, r, pEditName);
+                                        editEngineStatus = EDITSInterop.EEx_GetEditName(metafile.id, messageEditSetHandle, messageEditIndex, pEditName);
                                         if (editEngineStatus != 0)
                                         {
                                             ErrorObject errorObject = GetEditEngineError(editEngineStatus, classNameRunEDITS, functionNameRunEDITS);
                                             errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Record #: {0}", recordNumber.ToString());
                                             errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Edit Set: {0}", editSetName);
-                                            errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Message #: {0}", eventnr.ToString());
-                                            errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Edit #: {0}", r);
+                                            errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Message #: {0}", messageNumber.ToString());
+                                            errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Edit #: {0}", messageEditIndex);
                                             outputData.errorList.Add(errorObject);
                                             return;
                                         }
 
-                                        string temp = Marshal.PtrToStringAnsi(pEditName);
-                                        // failingFieldsSummary holds the edit names already
+                                        string editName = Marshal.PtrToStringAnsi(pEditName);
+                                        // reportedEditNames holds the edit names already
                                         // reported for this record by earlier edit sets. An edit
                                         // that also belongs to a later set is not counted or
                                         // stored a second time for the same record.
-                                        if (!failingFieldsSummary.Contains(temp))
+                                        if (!reportedEditNames.Contains(editName))
                                         {
-                                            if (!tempMessages.Contains(temp))
+                                            if (!setEditNames.Contains(editName))
                                             {
-                                                tempMessages.Add(temp);
+                                                setEditNames.Add(editName);
                                             }
                                             totalMessages++;
                                         }
@@ -382,8 +369,8 @@ namespace RUNEDITS_NET
                                     if (firstFailRecordInBatch == false)
                                     {
                                         // update database with failing record
-                                        tempListErrors.Clear();
-                                        tempListErrors.Add(recordNumber.ToString());
+                                        errorRecordRow.Clear();
+                                        errorRecordRow.Add(recordNumber.ToString());
                                         for (int j = 0; j < sortedRecordLayoutFields.Count; j++)
                                         {
                                             string value = "";
@@ -399,22 +386,20 @@ namespace RUNEDITS_NET
                                                 streamLength = Math.Min(sortedRecordLayoutFields[j].width, datafile.recordBuffer.Length - (sortedRecordLayoutFields[j].columnNumber - 1));
                                                 value = datafile.recordBuffer.Substring(sortedRecordLayoutFields[j].columnNumber - 1, streamLength);
                                             }
-                                            tempListErrors.Add(sortedRecordLayoutFields[j].fieldName);
-                                            tempListErrors.Add(value);
+                                            errorRecordRow.Add(sortedRecordLayoutFields[j].fieldName);
+                                            errorRecordRow.Add(value);
                                         }
                                         // Pads the row to 40 name/value pairs, so with up to 40
                                         // identifiers the row holds 1 + 80 + 2 = 83 values in
                                         // fixed positions.
                                         for (int j = sortedRecordLayoutFields.Count; j < 40; j++)
                                         {
-                                            tempListErrors.Add("");
-                                            tempListErrors.Add("");
+                                            errorRecordRow.Add("");
+                                            errorRecordRow.Add("");
                                         }
-                                        tempListErrors.Add(EditEngineMessageCount.ToString());
-                                        tempListErrors.Add("0");
-                                        insertTime = DateTime.Now;
-                                        summaryErrorsTable.ParametrizedInsert(tempListErrors);
-                                        otherDBTimesLoop += (DateTime.Now - insertTime);
+                                        errorRecordRow.Add(engineMessageCount.ToString());
+                                        errorRecordRow.Add("0");
+                                        summaryErrorsTable.ParametrizedInsert(errorRecordRow);
                                         // end update database with failing record
                                         firstFailRecordInBatch = true;
                                     }
@@ -424,106 +409,103 @@ namespace RUNEDITS_NET
                                     // are added for each of them.
                                     int lastEditIndex = -1;
                                     // FP get error information
-                                    for (eventnr = 1; eventnr <= EditEngineMessageCount; eventnr++)
+                                    for (messageNumber = 1; messageNumber <= engineMessageCount; messageNumber++)
                                     {
-                                        edithandle = 0;
-                                        r = 0;
+                                        messageEditSetHandle = 0;
+                                        messageEditIndex = 0;
                                         DateTime tempTime = DateTime.Now;
-                                        editEngineStatus = EDITSInterop.EEx_GetEditSetHandle(metafile.id, eventnr, ref edithandle, ref r);
+                                        editEngineStatus = EDITSInterop.EEx_GetEditSetHandle(metafile.id, messageNumber, ref messageEditSetHandle, ref messageEditIndex);
                                         if (editEngineStatus != 0)
                                         {
                                             ErrorObject errorObject = GetEditEngineError(editEngineStatus, classNameRunEDITS, functionNameRunEDITS);
                                             errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Record #: {0}", recordNumber.ToString());
                                             errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Edit Set: {0}", editSetName);
-                                            errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Message #: {0}", eventnr.ToString());
+                                            errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Message #: {0}", messageNumber.ToString());
                                             outputData.errorList.Add(errorObject);
                                             return;
                                         }
                                         tempTime = DateTime.Now;
-                                        editEngineStatus = EDITSInterop.EEx_GetEditName(metafile.id, edithandle, r, pEditName);
+                                        editEngineStatus = EDITSInterop.EEx_GetEditName(metafile.id, messageEditSetHandle, messageEditIndex, pEditName);
                                         if (editEngineStatus != 0)
                                         {
                                             ErrorObject errorObject = GetEditEngineError(editEngineStatus, classNameRunEDITS, functionNameRunEDITS);
                                             errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Record #: {0}", recordNumber.ToString());
                                             errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Edit Set: {0}", editSetName);
-                                            errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Message #: {0}", eventnr.ToString());
-                                            errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Edit #: {0}", r);
+                                            errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Message #: {0}", messageNumber.ToString());
+                                            errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Edit #: {0}", messageEditIndex);
                                             outputData.errorList.Add(errorObject);
                                             return;
                                         }
                                         elapsedTime = DateTime.Now - tempTime;
-                                        otherDBTimesFields2 += elapsedTime;
-                                        otherDBTimes += elapsedTime;
-                                        string temp = Marshal.PtrToStringAnsi(pEditName);
-                                        if (!failingFieldsSummary.Contains(temp))
+                                        otherEngineTimes += elapsedTime;
+                                        string editName = Marshal.PtrToStringAnsi(pEditName);
+                                        if (!reportedEditNames.Contains(editName))
                                         {
-                                            if (!tempMessages.Contains(temp))
+                                            if (!setEditNames.Contains(editName))
                                             {
-                                                tempMessages.Add(temp);
+                                                setEditNames.Add(editName);
                                             }
                                             errorMessages++;
                                             totalMessages++;
                                             elapsedTime = DateTime.Now - tempTime;
-                                            otherDBTimesFields += elapsedTime;
-                                            otherDBTimes += elapsedTime;
+                                            otherEngineTimes += elapsedTime;
 
                                             // store field name with associated failing record
-                                            if (lastEditIndex != r)
+                                            if (lastEditIndex != messageEditIndex)
                                             {
-                                                // failCntDBLogFailures is the running key that links
+                                                // failedEditId is the running key that links
                                                 // a failure row to its field rows and message rows.
                                                 // It must be incremented before any of them are
                                                 // inserted.
-                                                failCntDBLogFailures = failCntDBLogFailures + 1;
-                                                tempListFailures.Clear();
-                                                tempListFailures.Add(failCntDBLogFailures.ToString());
-                                                tempListFailures.Add((recordNumber).ToString());
-                                                tempListFailures.Add(temp);
+                                                failedEditId = failedEditId + 1;
+                                                failureRow.Clear();
+                                                failureRow.Add(failedEditId.ToString());
+                                                failureRow.Add(recordNumber.ToString());
+                                                failureRow.Add(editName);
                                                 insertTime = DateTime.Now;
 
-                                                summaryFailsTable.ParametrizedInsert(tempListFailures);
+                                                summaryFailsTable.ParametrizedInsert(failureRow);
                                                 otherDBTimesFailures += (DateTime.Now - insertTime);
-                                                int tempW1 = 0;
-                                                int tempW2 = 0;
-                                                int tempW3 = 0;
-                                                int tempW4 = 0;
+                                                int editFieldCount = 0;
+                                                int editErrorCount = 0;
+                                                int editWarningCount = 0;
+                                                int editSkipCount = 0;
 
                                                 tempTime = DateTime.Now;
                                                 // The first count returned is used as the number of
                                                 // fields of the failing edit. Fields are queried by
                                                 // their 1-based index.
-                                                editEngineStatus = EDITSInterop.EEx_GetEditCounts(metafile.id, edithandle, r, ref tempW1, ref tempW2, ref tempW3, ref tempW4);
+                                                editEngineStatus = EDITSInterop.EEx_GetEditCounts(metafile.id, messageEditSetHandle, messageEditIndex, ref editFieldCount, ref editErrorCount, ref editWarningCount, ref editSkipCount);
                                                 if (editEngineStatus != 0)
                                                 {
                                                     ErrorObject errorObject = GetEditEngineError(editEngineStatus, classNameRunEDITS, functionNameRunEDITS);
                                                     errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Record #: {0}", recordNumber.ToString());
                                                     errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Edit Set: {0}", editSetName);
-                                                    errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Message #: {0}", eventnr.ToString());
-                                                    errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Edit #: {0}", r);
+                                                    errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Message #: {0}", messageNumber.ToString());
+                                                    errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Edit #: {0}", messageEditIndex);
                                                     outputData.errorList.Add(errorObject);
                                                     return;
                                                 }
                                                 elapsedTime = DateTime.Now - tempTime;
-                                                otherDBTimesEditCounts += elapsedTime;
-                                                otherDBTimes += elapsedTime;
+                                                otherEngineTimes += elapsedTime;
 
-                                                for (int failingFieldIndex = 1; failingFieldIndex <= tempW1; failingFieldIndex++)
+                                                for (int failingFieldIndex = 1; failingFieldIndex <= editFieldCount; failingFieldIndex++)
                                                 {
                                                     // Two queries are made per field: the first string
                                                     // returns the field name and the second returns the
                                                     // field value, as the error texts below state.
-                                                    string tempFieldQuery = string.Format("%S{0} %C{1}", failingFieldIndex, failingFieldIndex);
-                                                    IntPtr pFieldQuery = Marshal.StringToHGlobalAnsi(tempFieldQuery);
+                                                    string fieldQuery = string.Format("%S{0} %C{1}", failingFieldIndex, failingFieldIndex);
+                                                    IntPtr pFieldQuery = Marshal.StringToHGlobalAnsi(fieldQuery);
                                                     tempTime = DateTime.Now;
-                                                    editEngineStatus = EDITSInterop.EEx_GetEditInfo(metafile.id, edithandle, r, pFieldQuery, pEditInfoString, 255);
+                                                    editEngineStatus = EDITSInterop.EEx_GetEditInfo(metafile.id, messageEditSetHandle, messageEditIndex, pFieldQuery, pEditInfoString, 255);
                                                     Marshal.FreeHGlobal(pFieldQuery);
                                                     if (editEngineStatus != 0)
                                                     {
                                                         ErrorObject errorObject = GetEditEngineError(editEngineStatus, classNameRunEDITS, functionNameRunEDITS);
                                                         errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Record #: {0}", recordNumber.ToString());
                                                         errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Edit Set: {0}", editSetName);
-                                                        errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Message #: {0}", eventnr.ToString());
-                                                        errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Edit #: {0}", r);
+                                                        errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Message #: {0}", messageNumber.ToString());
+                                                        errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Edit #: {0}", messageEditIndex);
                                                         errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Field #: {0}", failingFieldIndex);
                                                         errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Could not retrieve edit field name.");
                                                         outputData.errorList.Add(errorObject);
@@ -531,23 +513,22 @@ namespace RUNEDITS_NET
                                                     }
 
                                                     elapsedTime = DateTime.Now - tempTime;
-                                                    otherDBTimesFields3 += elapsedTime;
-                                                    otherDBTimes += elapsedTime;
-                                                    string tempField = Marshal.PtrToStringAnsi(pEditInfoString);
+                                                    otherEngineTimes += elapsedTime;
+                                                    string fieldTitle = Marshal.PtrToStringAnsi(pEditInfoString);
 
-                                                    tempFieldQuery = string.Format("%V{0}", failingFieldIndex);
-                                                    pFieldQuery = Marshal.StringToHGlobalAnsi(tempFieldQuery);
+                                                    fieldQuery = string.Format("%V{0}", failingFieldIndex);
+                                                    pFieldQuery = Marshal.StringToHGlobalAnsi(fieldQuery);
 
                                                     tempTime = DateTime.Now;
-                                                    editEngineStatus = EDITSInterop.EEx_GetEditInfo(metafile.id, edithandle, r, pFieldQuery, pEditInfoString, 255);
+                                                    editEngineStatus = EDITSInterop.EEx_GetEditInfo(metafile.id, messageEditSetHandle, messageEditIndex, pFieldQuery, pEditInfoString, 255);
                                                     Marshal.FreeHGlobal(pFieldQuery);
                                                     if (editEngineStatus != 0)
                                                     {
                                                         ErrorObject errorObject = GetEditEngineError(editEngineStatus, classNameRunEDITS, functionNameRunEDITS);
                                                         errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Record #: {0}", recordNumber.ToString());
                                                         errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Edit Set: {0}", editSetName);
-                                                        errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Message #: {0}", eventnr.ToString());
-                                                        errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Edit #: {0}", r);
+                                                        errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Message #: {0}", messageNumber.ToString());
+                                                        errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Edit #: {0}", messageEditIndex);
                                                         errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Field #: {0}", failingFieldIndex);
                                                         errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Could not retrieve edit field value.");
                                                         outputData.errorList.Add(errorObject);
@@ -555,52 +536,50 @@ namespace RUNEDITS_NET
                                                     }
 
                                                     elapsedTime = DateTime.Now - tempTime;
-                                                    otherDBTimesFields3 += elapsedTime;
-                                                    otherDBTimes += elapsedTime;
+                                                    otherEngineTimes += elapsedTime;
 
-                                                    string tempValue = Marshal.PtrToStringAnsi(pEditInfoString);
+                                                    string fieldValue = Marshal.PtrToStringAnsi(pEditInfoString);
 
-                                                    tempListFields.Clear();
-                                                    tempListFields.Add(failCntDBLogFailures.ToString());
-                                                    tempListFields.Add(tempField);
-                                                    tempListFields.Add(tempValue);
+                                                    fieldRow.Clear();
+                                                    fieldRow.Add(failedEditId.ToString());
+                                                    fieldRow.Add(fieldTitle);
+                                                    fieldRow.Add(fieldValue);
                                                     insertTime = DateTime.Now;
-                                                    summaryFieldsTable.ParametrizedInsert(tempListFields);
+                                                    summaryFieldsTable.ParametrizedInsert(fieldRow);
                                                     otherDBTimesFieldInserts += (DateTime.Now - insertTime);
                                                     errorCount = errorCount + 1;
                                                 }
-                                                lastEditIndex = r;
+                                                lastEditIndex = messageEditIndex;
                                             }
 
                                             tempTime = DateTime.Now;
-                                            editEngineStatus = EDITSInterop.EEx_GetMessageTextPtr(metafile.id, pEditMessageType, eventnr, pEditMessage, 2000);
+                                            editEngineStatus = EDITSInterop.EEx_GetMessageTextPtr(metafile.id, pEditMessageType, messageNumber, pEditMessage, 2000);
                                             if (editEngineStatus != 0)
                                             {
                                                 ErrorObject errorObject = GetEditEngineError(editEngineStatus, classNameRunEDITS, functionNameRunEDITS);
                                                 errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Record #: {0}", recordNumber.ToString());
                                                 errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Edit Set: {0}", editSetName);
-                                                errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Message #: {0}", eventnr.ToString());
+                                                errorObject.errorMessage = errorObject.errorMessage + Environment.NewLine + string.Format("Message #: {0}", messageNumber.ToString());
                                                 outputData.errorList.Add(errorObject);
                                                 return;
                                             }
                                             elapsedTime = DateTime.Now - tempTime;
-                                            otherDBTimesMessageText += elapsedTime;
-                                            otherDBTimes += elapsedTime;
+                                            otherEngineTimes += elapsedTime;
 
                                             string eventType = Marshal.PtrToStringAnsi(pEditMessageType);
                                             string message = Marshal.PtrToStringAnsi(pEditMessage);
-                                            tempListMessages.Clear();
+                                            messageRow.Clear();
                                             // A message row is keyed by the running error-message
                                             // count and points to the current failure id. A later
                                             // message from the same edit therefore points to the
                                             // failure row written for the first one.
-                                            tempListMessages.Add(errorMessages.ToString());
-                                            tempListMessages.Add(failCntDBLogFailures.ToString());
-                                            tempListMessages.Add(message);
-                                            tempListMessages.Add(eventType);
+                                            messageRow.Add(errorMessages.ToString());
+                                            messageRow.Add(failedEditId.ToString());
+                                            messageRow.Add(message);
+                                            messageRow.Add(eventType);
                                             insertTime = DateTime.Now;
-                                            summaryMessagesTable.ParametrizedInsert(tempListMessages);
-                                            otherDBTimesMessageEnum += (DateTime.Now - insertTime);
+                                            summaryMessagesTable.ParametrizedInsert(messageRow);
+                                            otherDBTimesMessages += (DateTime.Now - insertTime);
                                         }
                                     }
                                 }
@@ -608,16 +587,13 @@ namespace RUNEDITS_NET
                                 // This set's edit names are merged only after all its messages are
                                 // handled. That way, repeated messages from one edit in the same
                                 // set are all stored.
-                                foreach (string tempMessage in tempMessages)
+                                foreach (string setEditName in setEditNames)
                                 {
-                                    if (!failingFieldsSummary.Contains(tempMessage))
+                                    if (!reportedEditNames.Contains(setEditName))
                                     {
-                                        failingFieldsSummary.Add(tempMessage);
+                                        reportedEditNames.Add(setEditName);
                                     }
                                 }
-                                endTime = DateTime.Now;
-                                elapsedTime = endTime - startTime;
-                                otherEDTimes += elapsedTime;
                             }
                         } // end of edit sets
 
@@ -628,9 +604,9 @@ namespace RUNEDITS_NET
                         }
 
                         // report progress
-                        if (tempInt1 > 0)
+                        if (performanceLogInterval > 0)
                         {
-                            if (processedRecords % tempInt1 == 0)
+                            if (processedRecords % performanceLogInterval == 0)
                             {
                                 TimeSpan report_time = DateTime.Now - performanceWriteTimer;
                                 streamWriter.WriteLine("{0, -10}" + " " + "{1, -25}" + " " + "{2}", processedRecords, DateTime.Now.ToString("G"), String.Format("{0:00}:{1:00}:{2:00}", report_time.Hours, report_time.Minutes, report_time.Seconds));
@@ -657,7 +633,7 @@ namespace RUNEDITS_NET
                             progressReport.timeLeft = TimeSpan.FromTicks(timeRemainingInTicks);
                             // The progress value passed is the number of records done, not a
                             // percentage.
-                            backgroundWorker.ReportProgress((int)(i - startRecordIndex + 1), (object)progressReport);
+                            backgroundWorker.ReportProgress((int)(i - startRecordIndex + 1), progressReport);
                             if (backgroundWorker.CancellationPending)
                             {
                                 break;
@@ -682,7 +658,7 @@ namespace RUNEDITS_NET
                     DateTime runEndTime = DateTime.Now;
 
                     //Prepare data for summary report.
-                    int rangeStartRecordNumber = (int)startRecordIndex + 1;
+                    int rangeStartRecordNumber = startRecordIndex + 1;
                     // After a full run i is endRecordIndex + 1, and Min brings it back to the last
                     // index. After a cancel, i is the last record processed. For example, start 0
                     // and end 999 give "1 - 1000".
@@ -692,11 +668,11 @@ namespace RUNEDITS_NET
                     outputData.recordsProcessed = processedRecords;
                     outputData.recordsWithErrors = recordsWithErrors;
                     outputData.totalMessages = totalMessages;
-                    List<string> sampledFailNamesByState = new List<string>();
+                    List<string> summarizedEditNames = new List<string>();
                     failCount = 0;
                     errorCount = 0;
                     warnCount = 0;
-                    r = 0;
+                    int skipCount = 0;
 
                     // An edit name that appears in several selected sets is summarized once, using
                     // the set where it first appears. The counts come from the engine's per-edit
@@ -710,14 +686,14 @@ namespace RUNEDITS_NET
 
                         for (int j = 0; j < editset.numEdits(); j++)
                         {
-                            if (!sampledFailNamesByState.Contains(editset.edits[j].name))
+                            if (!summarizedEditNames.Contains(editset.edits[j].name))
                             {
-                                sampledFailNamesByState.Add(editset.edits[j].name);
+                                summarizedEditNames.Add(editset.edits[j].name);
 
-                                // The fourth count is kept in r and reported as skips. errorCount
-                                // and warnCount are overwritten here, so the totals depend only on
-                                // these engine counts.
-                                editEngineStatus = EDITSInterop.EEx_GetEditCounts(metafile.id, (int)editsHandle, j, ref failCount, ref errorCount, ref warnCount, ref r);
+                                // The fourth count is reported as skips. errorCount and warnCount
+                                // are overwritten here, so the totals depend only on these engine
+                                // counts.
+                                editEngineStatus = EDITSInterop.EEx_GetEditCounts(metafile.id, (int)editsHandle, j, ref failCount, ref errorCount, ref warnCount, ref skipCount);
                                 if (editEngineStatus != 0)
                                 {
                                     ErrorObject errorObject = GetEditEngineError(editEngineStatus, classNameRunEDITS, functionNameRunEDITS);
@@ -730,7 +706,7 @@ namespace RUNEDITS_NET
                                 editSummaryInfo.name = editset.edits[j].name;
                                 editSummaryInfo.errors = errorCount;
                                 editSummaryInfo.warns = warnCount;
-                                editSummaryInfo.skips = r;
+                                editSummaryInfo.skips = skipCount;
                                 outputData.editSummaries.Add(editSummaryInfo);
                                 outputData.totalErrors = outputData.totalErrors + errorCount;
                                 outputData.totalWarnings = outputData.totalWarnings + warnCount;
@@ -820,11 +796,11 @@ namespace RUNEDITS_NET
 
                     streamWriter.WriteLine("---------------------------------------------------------------------------------");
                     streamWriter.WriteLine(string.Format("RunBatch time: {0}", runBatchTime.ToString()));
-                    streamWriter.WriteLine(string.Format("Other EditEngine calls: {0}", otherDBTimes.ToString()));
-                    streamWriter.WriteLine(string.Format("Store Edit Errors time: {0}", otherDBTimesMessageEnum.ToString()));
+                    streamWriter.WriteLine(string.Format("Other EditEngine calls: {0}", otherEngineTimes.ToString()));
+                    streamWriter.WriteLine(string.Format("Store Edit Errors time: {0}", otherDBTimesMessages.ToString()));
                     streamWriter.WriteLine(string.Format("Store Edit Failures time: {0}", otherDBTimesFailures.ToString()));
                     streamWriter.WriteLine(string.Format("Store Edit Fields time: {0}", otherDBTimesFieldInserts.ToString()));
-                    streamWriter.WriteLine(string.Format("Total Database time: {0}", (otherDBTimesMessageEnum+otherDBTimesFailures+otherDBTimesFieldInserts).ToString()));
+                    streamWriter.WriteLine(string.Format("Total Database time: {0}", (otherDBTimesMessages+otherDBTimesFailures+otherDBTimesFieldInserts).ToString()));
                     streamWriter.WriteLine(string.Format("Total runtime: {0}", batchTimeSpan.ToString()));
 
                     // The only commit. All inserts made during the run become permanent only when
