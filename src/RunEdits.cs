@@ -189,23 +189,18 @@ namespace RUNEDITS_NET
         {
             int i = 0;
             int k = 0;
-            int o = 0;
-            List<string> an = null;
-            List<string> ap = null;
-            List<string> aq = null;
+            int failedFieldCount = 0;
+            List<string> failedEdit = null;
+            List<string> failedField = null;
+            List<string> editError = null;
 
-            TimeSpan ts1 = new TimeSpan();
-            TimeSpan ts2 = new TimeSpan();
-            TimeSpan ts3 = new TimeSpan();
-            TimeSpan ts4 = new TimeSpan();
-            DateTime startWhile, endWhile;
 
             int lineNumber = 1;
             int pageNumber = 1;
             string dateStr = DateTime.Now.ToString();
             int idcount = 0;
-            string identVal = "";
-            string identName = "";
+            string settingValue = "";
+            string settingName = "";
 
 			EditsDatabaseTable editRunTable = new EditsDatabaseTable();
 			EditsDatabaseTable errorRecsTable = new EditsDatabaseTable();
@@ -235,9 +230,6 @@ namespace RUNEDITS_NET
 				errorList.Add(error);
             }
 
-            // variables to be used in both the if and else blocks
-            DateTime start = DateTime.Now;
-
             try
             {
                 // Any exception from opening, querying or writing ends up as a single entry in
@@ -265,37 +257,34 @@ namespace RUNEDITS_NET
                         // only after the END OF REPORT line is written.
                         SQLiteTransaction trans = conn.BeginTransaction();
 
-                        start = DateTime.Now;
                         sw.WriteLine(string.Format("{0, 25} - {1}", "Report File", reportFileName));
 
                         // output the report globals: variables etc
                         List<string> reportGlobals = new List<string>();
                         editRunTable.conn = conn;
                         editRunTable.Select("");
-                        int runvarcounter = 0;
                         // editrun rows are key/value pairs. A row with fewer columns prints empty
                         // text for the missing part.
                         while (editRunTable.IterateSelect(ref reportGlobals))
                         {
-                            identName = identVal = "";
+                            settingName = settingValue = "";
 
                             if (reportGlobals.Count > 0)
                             {
-                                identName = reportGlobals[0];
+                                settingName = reportGlobals[0];
                             }
                             if (reportGlobals.Count > 1)
                             {
-                                identVal = reportGlobals[1];
+                                settingValue = reportGlobals[1];
                             }
 
-                            runvarcounter++;
-                            sw.WriteLine(string.Format("{0,25} - {1}", identName, identVal));													
+                            sw.WriteLine(string.Format("{0,25} - {1}", settingName, settingValue));													
                         }
 
                         // Write the summary sections, if requested
                         if (writeSummarySection)
                         {
-                            string temp = "";
+                            string summaryLine = "";
 
                             WritePageHeaderToTextReport(sw,
                                 reportTitle, reportSubtitle, dateStr, ref pageNumber, ref lineNumber);
@@ -313,10 +302,10 @@ namespace RUNEDITS_NET
                                 if (!omitZeroCounts || editSum.errors != 0
                                     || editSum.warns != 0 || editSum.skips != 0)
                                 {
-                                    temp = string.Format("{0,50} - {1,6} {2,6} {3,6}",
+                                    summaryLine = string.Format("{0,50} - {1,6} {2,6} {3,6}",
                                         editSum.name, editSum.errors, editSum.warns, editSum.skips);
 
-                                    WriteLineToTextReport(sw, temp,
+                                    WriteLineToTextReport(sw, summaryLine,
                                         reportTitle + " Summary by Edit", "", dateStr,
                                         linesPerPage, ref pageNumber, ref lineNumber);
                                 }
@@ -374,9 +363,8 @@ namespace RUNEDITS_NET
                         orderBy += "recnum";
                         errorRecsTable.Select(orderBy);
 
-                        DateTime lastTime = DateTime.Now;
-                        string id0Value = "";
-                        string escapedString = "";
+                        string identifierName = "";
+                        string identifierValue = "";
                         // Each query is prepared once, then run per record or per failed edit with
                         // @param1 bound to the key. recnum and failededitid are the indexed
                         // columns set up in InitializeEditsDatabaseTables.
@@ -391,7 +379,7 @@ namespace RUNEDITS_NET
                             hasData = errorRecsTable.BatchIterateSelect(ref inputRecordBatch);
                             // The batch size is read once before looping. Each batch replaces the
                             // contents of inputRecordBatch.
-                            for (int loopId = inputRecordBatch.Count, loop = 0; loop < loopId; ++loop)
+                            for (int batchSize = inputRecordBatch.Count, batchIndex = 0; batchIndex < batchSize; ++batchIndex)
                             {
                                 hasDataRecordCount += 1;
                                 // hasDataRecordCount is the 1-based position in the sorted order,
@@ -408,7 +396,7 @@ namespace RUNEDITS_NET
                                     break;
                                 }
 
-                                List<string> currentRecord = inputRecordBatch[loop];
+                                List<string> currentRecord = inputRecordBatch[batchIndex];
                                 Int64 recordNumber = Convert.ToInt64(currentRecord[0]);
 
                                 // idcount is set from the first record written and reused for
@@ -447,12 +435,12 @@ namespace RUNEDITS_NET
                                 // example, i = 2 reads entries 5 and 6.
                                 for (i = 0; i < idcount; ++i)
                                 {
-                                    id0Value = currentRecord[2 * i + 1];
-                                    id0Value = id0Value.Trim('"');
-                                    escapedString = currentRecord[2 * i + 2];
-                                    escapedString = escapedString.Trim('"');
+                                    identifierName = currentRecord[2 * i + 1];
+                                    identifierName = identifierName.Trim('"');
+                                    identifierValue = currentRecord[2 * i + 2];
+                                    identifierValue = identifierValue.Trim('"');
 
-                                    WriteLineToTextReport(sw, id0Value + ": " + escapedString,
+                                    WriteLineToTextReport(sw, identifierName + ": " + identifierValue,
                                         reportTitle, reportSubtitle, dateStr,
                                         linesPerPage, ref pageNumber, ref lineNumber);
                                 }
@@ -462,71 +450,64 @@ namespace RUNEDITS_NET
                                     linesPerPage, ref pageNumber, ref lineNumber);
 
                                 List<List<string>> failedEdits = new List<List<string>>();
-                                startWhile = DateTime.Now;
                                 editFailuresTable.ParametrizedSelect("@param1", recordNumber.ToString(), ref failedEdits);
-                                ts1 += (DateTime.Now - startWhile);
 
-                                DateTime lastSub1 = DateTime.Now;
-                                for (int floop = failedEdits.Count, floopIter = 0; floopIter < floop; ++floopIter)
+                                for (int failedEditCount = failedEdits.Count, failedEditIndex = 0; failedEditIndex < failedEditCount; ++failedEditIndex)
                                 {
-                                    an = failedEdits[floopIter];
+                                    failedEdit = failedEdits[failedEditIndex];
                                     // editfailures row: [0] failededitid, [1] recnum, [2]
                                     // editname. failededitid links this edit to its rows in
                                     // editerrors and editfields.
-                                    int edId0 = Convert.ToInt32(an[0]);
-                                    string editName = an[2].Trim('"');
+                                    int failedEditId = Convert.ToInt32(failedEdit[0]);
+                                    string editName = failedEdit[2].Trim('"');
 
                                     WriteLineToTextReport(sw, "  Edit: " + editName,
                                         reportTitle, reportSubtitle, dateStr,
                                         linesPerPage, ref pageNumber, ref lineNumber);
 
                                     List<List<string>> editErrors = new List<List<string>>();
-                                    startWhile = DateTime.Now;
                                     editErrorsTable.ParametrizedSelect("@param1",
-                                        edId0.ToString(), ref editErrors);
-                                    ts2 += (DateTime.Now - startWhile);
+                                        failedEditId.ToString(), ref editErrors);
 
-                                    int k2 = editErrors.Count;
-                                    string fieldType = "";
-                                    for (k = 0; k < k2; ++k)
+                                    int editErrorCount = editErrors.Count;
+                                    string messageType = "";
+                                    for (k = 0; k < editErrorCount; ++k)
                                     {
-                                        aq = editErrors[k];
+                                        editError = editErrors[k];
                                         // editerrors row: [0] msgnum, [1] failededitid, [2] msg,
                                         // [3] msg_type. The codes E, W and M become words; any
                                         // other code is printed as stored.
-                                        fieldType = aq[3].Trim('"');
-                                        if (fieldType == "E")
+                                        messageType = editError[3].Trim('"');
+                                        if (messageType == "E")
                                         {
-                                            fieldType = "Error";
+                                            messageType = "Error";
                                         }
-                                        else if (fieldType == "W")
+                                        else if (messageType == "W")
                                         {
-                                            fieldType = "Warning";
+                                            messageType = "Warning";
                                         }
-                                        else if (fieldType == "M")
+                                        else if (messageType == "M")
                                         {
-                                            fieldType = "Message";
+                                            messageType = "Message";
                                         }
 
                                         WriteLineToTextReport(sw, string.Format(
-                                            "  {0}: {1}", fieldType, aq[2].Trim('"')), reportTitle, reportSubtitle, dateStr,
+                                            "  {0}: {1}", messageType, editError[2].Trim('"')), reportTitle, reportSubtitle, dateStr,
                                             linesPerPage, ref pageNumber, ref lineNumber);
                                     }
 
                                     List<List<string>> editFailedFields = new List<List<string>>();
-                                    startWhile = DateTime.Now;
                                     editFieldsTable.ParametrizedSelect("@param1",
-                                        edId0.ToString(), ref editFailedFields);
-                                    ts3 += (DateTime.Now - startWhile);
-                                    o = editFailedFields.Count;
-                                    for (i = 0; i < o; ++i)
+                                        failedEditId.ToString(), ref editFailedFields);
+                                    failedFieldCount = editFailedFields.Count;
+                                    for (i = 0; i < failedFieldCount; ++i)
                                     {
                                         // editfields row: [0] failededitid, [1] field_title, [2]
                                         // field_value.
-                                        ap = editFailedFields[i];
+                                        failedField = editFailedFields[i];
 
                                         WriteLineToTextReport(sw, string.Format("{0,38}: '{1}'",
-                                            ap[1].Trim('"'), ap[2].Trim('"')),
+                                            failedField[1].Trim('"'), failedField[2].Trim('"')),
                                             reportTitle, reportSubtitle, dateStr,
                                             linesPerPage, ref pageNumber, ref lineNumber);
                                     }
@@ -534,7 +515,6 @@ namespace RUNEDITS_NET
                                         reportTitle, reportSubtitle, dateStr,
                                         linesPerPage, ref pageNumber, ref lineNumber);
                                 }
-                                ts4 += (DateTime.Now - lastSub1);
 
                                 count += 1;
                                 // Progress is reported every 1000 written records and again after
@@ -569,8 +549,6 @@ namespace RUNEDITS_NET
                 editFailuresTable.Close();
                 editFieldsTable.Close();
             }
-
-            TimeSpan diff = DateTime.Now - start;
         }
 
         // Writes a line to the output file.  This function is responsible for knowing what the max number
@@ -640,10 +618,10 @@ namespace RUNEDITS_NET
         {
             int i = 0;
             int k = 0;
-            int o = 0;
-            List<string> an = null;
-            List<string> ap = null;
-            List<string> aq = null;
+            int failedFieldCount = 0;
+            List<string> failedEdit = null;
+            List<string> failedField = null;
+            List<string> editError = null;
             int columnCount = 0;
 
             EditsDatabaseTable editRunTable = new EditsDatabaseTable();
@@ -661,15 +639,11 @@ namespace RUNEDITS_NET
                 Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(reportFileName)));
             }
 
-            DateTime start = DateTime.Now;
-
             // main report implementation
             try
             {
                 using (StreamWriter sw = new StreamWriter(reportFileName))
                 {
-                    start = DateTime.Now;
-                
                     string connString = "Data Source=" + dbpath;
 
                     using (SQLiteConnection conn = new SQLiteConnection(connString))
@@ -700,19 +674,18 @@ namespace RUNEDITS_NET
                         orderBy += "recnum";
                         errorRecsTable.Select(orderBy);
 
-                        DateTime lastTime = DateTime.Now;
                         editFailuresTable.SetupParametrizedSelect("where recnum == @param1", "@param1");
                         editErrorsTable.SetupParametrizedSelect("WHERE failededitid == @param1", "@param1");
                         editFieldsTable.SetupParametrizedSelect("WHERE failededitid == @param1", "@param1");
 
 						string headers = "Record Number,";
-						string firstFields = "";
+						string identifierValues = "";
                         int hasDataRecordCount = 0;
                         int count = 0;
                         while (hasData)
                         {
                             hasData = errorRecsTable.BatchIterateSelect(ref inputRecordBatch);
-                            for (int loopId = inputRecordBatch.Count, loop = 0; loop < loopId; ++loop)
+                            for (int batchSize = inputRecordBatch.Count, batchIndex = 0; batchIndex < batchSize; ++batchIndex)
                             {
                                 hasDataRecordCount += 1;
                                 // Same 1-based range as the text report. The position counts every
@@ -727,10 +700,10 @@ namespace RUNEDITS_NET
                                     break;
                                 }
 
-                                List<string> currentRecord = inputRecordBatch[loop];
+                                List<string> currentRecord = inputRecordBatch[batchIndex];
                                 Int64 recordNumber = Convert.ToInt64(currentRecord[0]);
 
-								firstFields = "";
+								identifierValues = "";
                                 if (count == 0)
                                 {
                                     // Only the first ten identifier names are checked here (odd
@@ -755,63 +728,60 @@ namespace RUNEDITS_NET
 								// joined with commas with no trailing one.
 								for (i = 0; i < columnCount; ++i)
 								{
-									firstFields += CsvValue(currentRecord[2*i+2].Trim('"'));
+									identifierValues += CsvValue(currentRecord[2*i+2].Trim('"'));
 									if (i < columnCount-1)
 									{
-										firstFields += ",";
+										identifierValues += ",";
 									}
 								}
 
                                 List<List<string>> failedEdits = new List<List<string>>();
                                 editFailuresTable.ParametrizedSelect("@param1", recordNumber.ToString(), ref failedEdits);
 
-								List<string> failedEditIds = new List<string>();
-								List<string> failedEditMsgTypes = new List<string>();
+								List<string> messageTypes = new List<string>();
+								List<string> messageTexts = new List<string>();
 								List<string> failedFieldNames = new List<string>();
 								List<string> failedFieldValues = new List<string>();
 
-                                int totalProducts = failedEdits.Count;
-                                for (int floop = totalProducts, floopIter = 0; floopIter < floop; ++floopIter)
+                                for (int failedEditCount = failedEdits.Count, failedEditIndex = 0; failedEditIndex < failedEditCount; ++failedEditIndex)
                                 {
-                                    failedEditIds.Clear();
-                                    failedEditMsgTypes.Clear();
+                                    messageTypes.Clear();
+                                    messageTexts.Clear();
                                     failedFieldNames.Clear();
                                     failedFieldValues.Clear();
 
-                                    an = failedEdits[floopIter];
-                                    int edId0 = Convert.ToInt32(an[0]);
-                                    string editName = an[2].Trim('"');
+                                    failedEdit = failedEdits[failedEditIndex];
+                                    int failedEditId = Convert.ToInt32(failedEdit[0]);
+                                    string editName = failedEdit[2].Trim('"');
 
-                                    List<List<string>> editFailed = new List<List<string>>();
-                                    editErrorsTable.ParametrizedSelect("@param1", edId0.ToString(), ref editFailed);
+                                    List<List<string>> editErrors = new List<List<string>>();
+                                    editErrorsTable.ParametrizedSelect("@param1", failedEditId.ToString(), ref editErrors);
 									
-                                    int editFailedCount = editFailed.Count;
-                                    for (k = 0; k < editFailedCount; k++)
+                                    int editErrorCount = editErrors.Count;
+                                    for (k = 0; k < editErrorCount; k++)
                                     {
-                                        aq = editFailed[k];
-                                        // failedEditIds receives msg_type (column 3) and
-                                        // failedEditMsgTypes receives msg (column 2). Output then
-                                        // follows the header order: Message Type, then Reason for
-                                        // Failure.
-                                        failedEditIds.Add(aq[3].Trim('"'));
-                                        failedEditMsgTypes.Add(aq[2].Trim('"'));
+                                        editError = editErrors[k];
+                                        // editerrors row: [2] msg, [3] msg_type. Output follows
+                                        // the header order: Message Type, then Reason for Failure.
+                                        messageTypes.Add(editError[3].Trim('"'));
+                                        messageTexts.Add(editError[2].Trim('"'));
                                     }
 
                                     List<List<string>> editFailedFields = new List<List<string>>();
-                                    editFieldsTable.ParametrizedSelect("@param1", edId0.ToString(), ref editFailedFields);
+                                    editFieldsTable.ParametrizedSelect("@param1", failedEditId.ToString(), ref editFailedFields);
 
-									o = editFailedFields.Count;
-									for (i = 0; i < o; ++i)
+									failedFieldCount = editFailedFields.Count;
+									for (i = 0; i < failedFieldCount; ++i)
 									{
-										ap = editFailedFields[i];
-										failedFieldNames.Add(ap[1].Trim('"'));
-										failedFieldValues.Add(ap[2].Trim('"'));
+										failedField = editFailedFields[i];
+										failedFieldNames.Add(failedField[1].Trim('"'));
+										failedFieldValues.Add(failedField[2].Trim('"'));
 									}
 
 									// One CSV line is written for every pairing of a message with
 									// a failed field. For example, 2 messages and 3 fields give 6
 									// lines. An edit with no messages or no fields writes no line.
-									for (i = 0; i < failedEditIds.Count; ++i )
+									for (i = 0; i < messageTypes.Count; ++i )
 									{
 										for (k = 0; k < failedFieldNames.Count; ++k)
 										{	
@@ -827,10 +797,10 @@ namespace RUNEDITS_NET
 												sw.WriteLine(string.Format(
 													"{0},{1},\"{2}\",{3},\"{4}\",{5},{6}",
 													recordNumber,
-													firstFields,
+													identifierValues,
 													editName.Replace("\"", "\"\""),
-													failedEditIds[i],
-													failedEditMsgTypes[i].Replace("\"", "\"\""),
+													messageTypes[i],
+													messageTexts[i].Replace("\"", "\"\""),
 													CsvValue(failedFieldNames[k]),
 													CsvValue(failedFieldValues[k])));
 											}
@@ -840,8 +810,8 @@ namespace RUNEDITS_NET
 													"{0},\"{1}\",{2},\"{3}\",{4},{5}",
 													recordNumber,
 													editName.Replace("\"", "\"\""),
-													failedEditIds[i],
-													failedEditMsgTypes[i].Replace("\"", "\"\""),
+													messageTypes[i],
+													messageTexts[i].Replace("\"", "\"\""),
 													CsvValue(failedFieldNames[k]),
 													CsvValue(failedFieldValues[k])));
 											}
@@ -878,8 +848,6 @@ namespace RUNEDITS_NET
                 editFailuresTable.Close();
                 editFieldsTable.Close();
             }
-
-            TimeSpan diff = DateTime.Now - start;
         }
 
         // Quotes a CSV value that holds a comma, a double quote or a line break, doubling its
