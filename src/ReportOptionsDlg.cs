@@ -223,8 +223,8 @@ namespace RUNEDITS_NET
         {
             buttonGenerateReport.Enabled = true;
             buttonClose.Enabled = true;
-            List<ErrorObject> errros = (List<ErrorObject>)e.Result;
-            if (errros.Count == 0)
+            List<ErrorObject> errors = (List<ErrorObject>)e.Result;
+            if (errors.Count == 0)
             {
                 try
                 {
@@ -240,7 +240,7 @@ namespace RUNEDITS_NET
             }
             else
             {
-                ErrorDlg ed = new ErrorDlg(errros);
+                ErrorDlg ed = new ErrorDlg(errors);
                 ed.ShowDialog(this);
             }
         }
@@ -261,22 +261,22 @@ namespace RUNEDITS_NET
                 // Summary, Combined order is replaced with Detailed, and Detailed is appended only
                 // when no style word is present. For example, "runSummary.txt" becomes
                 // "runDetailed.txt" and "run.txt" becomes "runDetailed.txt".
-                int suffix1 = rf.LastIndexOf("Summary");
-                int suffix2 = rf.LastIndexOf("Combined");
-                int suffix3 = rf.LastIndexOf("Detailed");
-                if (suffix1 >= 0)
+                int summaryIndex = rf.LastIndexOf("Summary");
+                int combinedIndex = rf.LastIndexOf("Combined");
+                int detailedIndex = rf.LastIndexOf("Detailed");
+                if (summaryIndex >= 0)
                 {
                     // 7 is the length of "Summary". The Combined and Detailed branches remove 8
                     // characters.
-                    rf = rf.Remove(suffix1, 7);
-                    rf = rf.Insert(suffix1, "Detailed");
+                    rf = rf.Remove(summaryIndex, 7);
+                    rf = rf.Insert(summaryIndex, "Detailed");
                 }
-                else if (suffix2 >= 0)
+                else if (combinedIndex >= 0)
                 {
-                    rf = rf.Remove(suffix2, 8);
-                    rf = rf.Insert(suffix2, "Detailed");
+                    rf = rf.Remove(combinedIndex, 8);
+                    rf = rf.Insert(combinedIndex, "Detailed");
                 }
-                else if (suffix3 < 0)
+                else if (detailedIndex < 0)
                     rf += "Detailed";
 
                 rf += ext;
@@ -294,20 +294,20 @@ namespace RUNEDITS_NET
                 string rf = System.IO.Path.GetFileNameWithoutExtension(reportFilename);
                 string ext = System.IO.Path.GetExtension(reportFilename);
                 // Same scheme as the Detailed handler, with Summary as the target word.
-                int suffix1 = rf.LastIndexOf("Detailed");
-                int suffix2 = rf.LastIndexOf("Combined");
-                int suffix3 = rf.LastIndexOf("Summary");
-                if (suffix1 >= 0)
+                int detailedIndex = rf.LastIndexOf("Detailed");
+                int combinedIndex = rf.LastIndexOf("Combined");
+                int summaryIndex = rf.LastIndexOf("Summary");
+                if (detailedIndex >= 0)
                 {
-                    rf = rf.Remove(suffix1, 8);
-                    rf = rf.Insert(suffix1, "Summary");
+                    rf = rf.Remove(detailedIndex, 8);
+                    rf = rf.Insert(detailedIndex, "Summary");
                 }
-                else if (suffix2 >= 0)
+                else if (combinedIndex >= 0)
                 {
-                    rf = rf.Remove(suffix2, 8);
-                    rf = rf.Insert(suffix2, "Summary");
+                    rf = rf.Remove(combinedIndex, 8);
+                    rf = rf.Insert(combinedIndex, "Summary");
                 }
-                else if (suffix3 < 0)
+                else if (summaryIndex < 0)
                     rf += "Summary";
 
                 rf += ext;
@@ -325,20 +325,20 @@ namespace RUNEDITS_NET
                 string rf = System.IO.Path.GetFileNameWithoutExtension(reportFilename);
                 string ext = System.IO.Path.GetExtension(reportFilename);
                 // Same scheme as the Detailed handler, with Combined as the target word.
-                int suffix1 = rf.LastIndexOf("Summary");
-                int suffix2 = rf.LastIndexOf("Detailed");
-                int suffix3 = rf.LastIndexOf("Combined");
-                if (suffix1 >= 0)
+                int summaryIndex = rf.LastIndexOf("Summary");
+                int detailedIndex = rf.LastIndexOf("Detailed");
+                int combinedIndex = rf.LastIndexOf("Combined");
+                if (summaryIndex >= 0)
                 {
-                    rf = rf.Remove(suffix1, 7);
-                    rf = rf.Insert(suffix1, "Combined");
+                    rf = rf.Remove(summaryIndex, 7);
+                    rf = rf.Insert(summaryIndex, "Combined");
                 }
-                else if (suffix2 >= 0)
+                else if (detailedIndex >= 0)
                 {
-                    rf = rf.Remove(suffix2, 8);
-                    rf = rf.Insert(suffix2, "Combined");
+                    rf = rf.Remove(detailedIndex, 8);
+                    rf = rf.Insert(detailedIndex, "Combined");
                 }
-                else if (suffix3 < 0)
+                else if (combinedIndex < 0)
                     rf += "Combined";
 
                 rf += ext;
