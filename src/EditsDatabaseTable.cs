@@ -80,12 +80,12 @@ namespace RUNEDITS_NET
 
             // The column definitions are copied so later edits to the caller's list do not change
             // this table's layout.
-            foreach (EditsDatabaseColumn a in colData)
+            foreach (EditsDatabaseColumn column in colData)
             {
-                EditsDatabaseColumn t = new EditsDatabaseColumn();
-                t.name = a.name;
-                t.type = a.type;
-                columns.Add(t);
+                EditsDatabaseColumn copy = new EditsDatabaseColumn();
+                copy.name = column.name;
+                copy.type = column.type;
+                columns.Add(copy);
             }
         }
 

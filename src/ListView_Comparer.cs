@@ -42,7 +42,7 @@ namespace RUNEDITS_NET
 
                 return 0;
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 // Rows whose text is not a valid integer compare as equal to everything, so their
                 // order is left undefined.
@@ -74,7 +74,7 @@ namespace RUNEDITS_NET
 
                 return 0;
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 return 0;
             }

@@ -5,7 +5,7 @@ namespace RUNEDITS_NET
     public class Metafile
     {
         public string filePath;
-        public int id;                                                                                      //for database operations
+        public int id;                                                                                      //the engine's id for this metafile, from EEx_Init
         public List<RecordLayout> recordLayouts;
         public Dictionary<string, EditSet> editSets;
 
@@ -13,7 +13,7 @@ namespace RUNEDITS_NET
         public Metafile()
         {
             filePath = "";
-            // Minus one means no database id has been assigned yet.
+            // Minus one means the engine has not given an id yet.
             id = -1;
             recordLayouts = new List<RecordLayout>();
             editSets = new Dictionary<string, EditSet>();

@@ -170,7 +170,7 @@ namespace RUNEDITS_NET
                     // The clone is a deep copy so the template document keeps its own element.
                     styleDefinitionsPart.Styles.Append((Style)newStyle.CloneNode(true));
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
                     // ignored
                 }

@@ -12,7 +12,7 @@ namespace RUNEDITS_NET
         {
             // The parsed document is cached on the part as an annotation, so later calls edit the
             // same tree instead of reparsing.
-            XDocument xdoc = ((OpenXmlPartContainer)part).Annotation<XDocument>();
+            XDocument xdoc = part.Annotation<XDocument>();
             if(xdoc != null)
                 return xdoc;
             
@@ -32,7 +32,7 @@ namespace RUNEDITS_NET
                 }
             }
                 
-            ((OpenXmlPartContainer)part).AddAnnotation(xdoc);
+            part.AddAnnotation(xdoc);
             return xdoc;
         }
         
