@@ -78,7 +78,8 @@ public class EngineTests
         RecordLayout layout = metafile.recordLayouts.FirstOrDefault(l => l.name == layoutName) ?? new RecordLayout { name = layoutName, length = 30 };
         new EditEngineInstance().RunEDITS(datafile, metafile, dbPath, layout,
             new List<string> { "Demographics", "Tumor" }, identifiers.ToList(), new List<string>(), globalOptions, editOptions,
-            (globalOptions & 1) != 0, (globalOptions & 2) != 0, (globalOptions & 4) != 0,
+            (globalOptions & MainForm.SkipEmptyOption) != 0, (globalOptions & MainForm.SkipFailedOption) != 0,
+            (globalOptions & MainForm.SuppressWarningsOption) != 0,
             0, (int)datafile.recordCount - 1, false, 0, ref output,
             new BackgroundWorker { WorkerReportsProgress = true }, null);
         datafile.Close();
@@ -140,13 +141,13 @@ public class EngineTests
     public void SkipEmptyAndDontRunOptionsChangeTheResult()
     {
         Metafile metafile = ReadSample();
-        OutputRunEDITSData skipEmpty = Run(metafile, SampleData, TempDb(), "Patient Record", 1, new Dictionary<string, int>());
+        OutputRunEDITSData skipEmpty = Run(metafile, SampleData, TempDb(), "Patient Record", MainForm.SkipEmptyOption, new Dictionary<string, int>());
         // Record 4's blank Patient ID and Site Code are skipped, in both sets.
         Assert.Equal(2, skipEmpty.recordsWithErrors);
         Assert.Equal(new[] { "Patient ID Required 1", "Sex Code 0", "Site Code 1" },
             skipEmpty.editSummaries.Where(s => s.name.StartsWith("S") || s.name.StartsWith("P")).Select(s => s.name + " " + s.skips));
 
-        OutputRunEDITSData dontRun = Run(metafile, SampleData, TempDb(), "Patient Record", 0, new Dictionary<string, int> { { "Birth Year Numeric", 1 } });
+        OutputRunEDITSData dontRun = Run(metafile, SampleData, TempDb(), "Patient Record", 0, new Dictionary<string, int> { { "Birth Year Numeric", MainForm.DontRunEditOption } });
         Assert.Equal(5, dontRun.totalMessages);
         Assert.Equal(6, dontRun.editSummaries.Single(s => s.name == "Birth Year Numeric").skips);
     }
@@ -156,7 +157,7 @@ public class EngineTests
     {
         // The Over-ride field is no-skip, so skip-empty still runs Sex Code on a blank Sex.
         string data = WriteData("00000001 1950C999 00A");
-        OutputRunEDITSData output = Run(ReadSample(), data, TempDb(), "Patient Record", 1 | 4, new Dictionary<string, int>());
+        OutputRunEDITSData output = Run(ReadSample(), data, TempDb(), "Patient Record", MainForm.SkipEmptyOption | MainForm.SuppressWarningsOption, new Dictionary<string, int>());
         Assert.Equal(new[] { "County Numeric 0 1 0", "Sex Code 1 0 0", "Site Code 0 1 0" },
             output.editSummaries.Where(s => s.errors + s.warns > 0).Select(s => string.Format("{0} {1} {2} {3}", s.name, s.errors, s.warns, s.skips)));
         // The two warnings give no message.
@@ -167,7 +168,7 @@ public class EngineTests
         Metafile metafile = new Metafile();
         List<ErrorObject> errors = new List<ErrorObject>();
         new EditEngineInstance().ReadMetafile(path, metafile, ref errors);
-        OutputRunEDITSData skipFailed = Run(metafile, WriteData("X1"), TempDb(), "L", 2, new Dictionary<string, int>());
+        OutputRunEDITSData skipFailed = Run(metafile, WriteData("X1"), TempDb(), "L", MainForm.SkipFailedOption, new Dictionary<string, int>());
         Assert.Equal(1, skipFailed.totalMessages);
         Assert.Equal(1, skipFailed.editSummaries.Single(s => s.name == "Known").skips);
     }
